@@ -1,12 +1,10 @@
 using System;
 using Adas.Localisation;
 using LCM;
-using LCM.LCM2CS;
 using obu_lcm;
 using Adas.Vehicle;
 using System.Threading;
 using System.Timers;
-using Utility.Variable;
 
 namespace Adas.Control
 {
