@@ -523,6 +523,7 @@ namespace Adas.Localisation
             if (index >= 0)
             {
                 nav_points point = GetPath().point[index];
+                currentGear = point.p_g;
                 nav_points aimPoint = GetPath().point[GetAimIndex()];
 
                 matchLocation.x = point.p_x;

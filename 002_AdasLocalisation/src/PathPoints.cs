@@ -166,13 +166,13 @@ namespace Adas.Localisation
                 else
                 {
                     // Near the start, the window wraps to the end of the list. With 1000 points
-                    // and a last match of 30, it searches 0–129 and 930–998.
+                    // and a last match of 30, it searches 0–129 and 930–999.
                     if (aheadPoint < 0 && behindPoint < Length)
                     {
                         from = 0;
                         to = behindPoint;
                         from_2 = aheadPoint + Length;
-                        to_2 = Length - 1;
+                        to_2 = Length;
                         best = GetBestIndex(curPoint, from, to, x,y);
                         // The second range starts from the best point of the first, so the result
                         // is the closest point over both ranges.
@@ -182,10 +182,10 @@ namespace Adas.Localisation
                     {
                         from = 0;
                         // Near the end, the window wraps to the start. With 1000 points and a last
-                        // match of 950, it searches 0–49 and 850–998.
+                        // match of 950, it searches 0–49 and 850–999.
                         to = behindPoint - Length;
                         from_2 = aheadPoint;
-                        to_2 = Length - 1;
+                        to_2 = Length;
                         best = GetBestIndex(curPoint, from, to,x,y);
                         best = GetBestIndex(best, from_2, to_2,x,y);
                     }
