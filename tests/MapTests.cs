@@ -75,11 +75,17 @@ namespace AdasTests
   </relation>
 </osm>";
 
+        private static string OsmFile(string text)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, text);
+            return file;
+        }
+
         [Fact]
         public void OsmReadFillsTheLists()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, Osm);
+            string file = OsmFile(Osm);
             OsmMap map = new OsmMap();
             map.OsmRead(file);
             Assert.Equal(new[] { 30.1, 30.2 }, map.nodes.Select(n => n.lat));
@@ -91,8 +97,7 @@ namespace AdasTests
         [Fact]
         public void BadOrMissingFileIsSwallowed()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, "<osm><node id='1' lat='30.1' lon='114.1' /><node id='x'");
+            string file = OsmFile("<osm><node id='1' lat='30.1' lon='114.1' /><node id='x'");
             OsmMap map = new OsmMap();
             map.OsmRead(file);
             map.OsmRead(file + ".missing");
@@ -102,8 +107,7 @@ namespace AdasTests
         [Fact]
         public void OpenStreetMapSaveThenReadGivesTheSameTables()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, Osm);
+            string file = OsmFile(Osm);
             OpenStreetMap map = new OpenStreetMap();
             map.Read(file);
             Assert.Equal(new[] { 1, 2 }, map.nodes.Keys);

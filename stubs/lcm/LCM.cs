@@ -2,7 +2,7 @@
 // only the members this project calls. Its transport is not LCM's UDP multicast, which needs
 // multicast on the loopback: each Publish sends one UDP datagram (channel name, a 0 byte, the
 // encoded message) to the loopback broadcast address on the URL's port, and every instance on the
-// machine listens on that port, so nothing leaves the machine.
+// machine listens on that port, so nothing leaves the machine. A message must fit in one datagram.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
