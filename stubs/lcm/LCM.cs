@@ -134,13 +134,11 @@ namespace LCM.LCM
         public void Publish(string channel, LCMEncodable msg)
         {
             LCMDataOutputStream outs = new LCMDataOutputStream();
+            foreach (byte b in Encoding.UTF8.GetBytes(channel))
+                outs.Write(b);
+            outs.Write((byte)0);
             msg.Encode(outs);
-            byte[] name = Encoding.UTF8.GetBytes(channel);
-            byte[] body = outs.ToArray();
-            byte[] datagram = new byte[name.Length + 1 + body.Length];
-            name.CopyTo(datagram, 0);
-            body.CopyTo(datagram, name.Length + 1);
-            socket.SendTo(datagram, target);
+            socket.SendTo(outs.ToArray(), target);
         }
 
         public void Subscribe(string channel, LCMSubscriber subscriber)
