@@ -101,7 +101,16 @@ namespace AdasTests
             matcher.FreshMatch(new Location() { y = 10, yaw = -60 });
             aim.CalcSteer();
             Assert.Equal(-30, aim.WheelAngle);
+            Assert.False(aim.OnError);
 
+            // An empty route leaves no usable match: neutral steering and an error (zero speed).
+            matcher.PathFresh(ControlTests.Route(0, 3));
+            matcher.FreshMatch(new Location() { y = 10 });
+            aim.CalcSteer();
+            Assert.Equal(0, aim.SteerAngle);
+            Assert.True(aim.OnError);
+
+            matcher.PathFresh(ControlTests.Route(50, 3));
             aim.CheckMatch = true;
             matcher.FreshMatch(new Location() { y = 10, yaw = 100 });
             aim.CalcSteer();

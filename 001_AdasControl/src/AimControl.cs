@@ -66,10 +66,11 @@ namespace Adas.Control
             }
             else
             {
-                // Without a usable match the output is neutral steering, and OnError keeps its
-                // last value.
+                // Without a usable match the output is neutral steering and an error, which the
+                // caller turns into a zero target speed.
                 WheelAngle = 0;
                 SteerAngle = 0;
+                OnError = true;
             }
         }
 

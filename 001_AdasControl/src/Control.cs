@@ -17,6 +17,7 @@ namespace Adas.Control
         protected int timerPeriod;
 
         protected int runningCount;
+        private readonly object cycleLock = new object();
 
         public VehicleBody vehicle;
         public PathMatcher mapMatcher;
@@ -229,8 +230,8 @@ namespace Adas.Control
         {
             try
             {
-                // System.Timers.Timer raises Elapsed on thread-pool threads, so if a cycle takes
-                // longer than the period, CalcOutput can run concurrently.
+                // System.Timers.Timer raises Elapsed on thread-pool threads; a tick that comes while
+                // a cycle still runs is skipped, so CalcOutput never runs concurrently.
                 RUtimer = new System.Timers.Timer((double)timerPeriod);
 
                 RUtimer.Elapsed += new System.Timers.ElapsedEventHandler(ProcessFunc);
@@ -248,7 +249,16 @@ namespace Adas.Control
         }
         private void ProcessFunc(object sender, ElapsedEventArgs e)
         {
-            CalcOutput();
+            if (!Monitor.TryEnter(cycleLock))
+                return;
+            try
+            {
+                CalcOutput();
+            }
+            finally
+            {
+                Monitor.Exit(cycleLock);
+            }
         }
         /// <summary>
         /// The timer stops before the channels close, but a tick already running may still touch
