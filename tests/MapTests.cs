@@ -147,6 +147,8 @@ namespace AdasTests
             Assert.Equal(0, coord.CalcY(coord.originLonglingshan.lat), 6);
             coord.Init(coord.originWuhan.lat, coord.originWuhan.lon, coord.originMapMaking.lat, coord.originMapMaking.lon);
             Assert.Equal(0, coord.CalcX(coord.originMapMaking.lon), 6);
+            coord.Init(coord.originShanghai.lat, coord.originShanghai.lon);
+            Assert.Equal(0, coord.CalcX(coord.originShanghai.lon), 6);
         }
     }
 }

@@ -49,6 +49,12 @@ namespace AdasTests
             Assert.Equal(48, loop.GetIndex());
             Assert.Equal(3, loop.GetAimIndex());
             Assert.True(loop.Aimable);
+            // On a 12-point loop the points 3 and 4 steps ahead pass the end more than once.
+            PathMatcher shortLoop = new PathMatcher();
+            shortLoop.PathFresh(loopPoints.GetRange(0, 12));
+            shortLoop.FreshMatch(new Location() { y = 10 });
+            shortLoop.FreshAim();
+            Assert.Equal(6, shortLoop.t2Location.y, 6);
 
             PathMatcher route = Matched(ControlTests.Route(50, 3), 10);
             Assert.Equal(35, route.GetAimIndex());

@@ -109,6 +109,8 @@ namespace Adas.Localisation
         {
             originLat = o_lat;
             originLon = o_lon;
+            senceLat = o_lat;
+            senceLon = o_lon;
             InitSet();
         }
 

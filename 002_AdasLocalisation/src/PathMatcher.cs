@@ -335,8 +335,8 @@ namespace Adas.Localisation
         /// <returns></returns>
         public int GetAim1Index()
         {
-            // The offset is three times aimStep, so on short loops the single wrap can still leave
-            // the index past the end.
+            // The offset is three times aimStep, so on short loops it can pass the end more than
+            // once; the remainder keeps it on the loop.
             int res = GetIndex() + aimStep * 3;
             switch (mapSwitcher)
             {
@@ -345,7 +345,7 @@ namespace Adas.Localisation
                     {
                         if (circleLine)
                         {
-                            res -= pathA.point.Count;
+                            res %= pathA.point.Count;
                         }
                         else
                         {
@@ -358,7 +358,7 @@ namespace Adas.Localisation
                     {
                         if (circleLine)
                         {
-                            res -= pathB.point.Count;
+                            res %= pathB.point.Count;
                         }
                         else
                         {
@@ -384,7 +384,7 @@ namespace Adas.Localisation
                     {
                         if (circleLine)
                         {
-                            res -= pathA.point.Count;
+                            res %= pathA.point.Count;
                         }
                         else
                         {
@@ -397,7 +397,7 @@ namespace Adas.Localisation
                     {
                         if (circleLine)
                         {
-                            res -= pathB.point.Count;
+                            res %= pathB.point.Count;
                         }
                         else
                         {
