@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -14,6 +15,8 @@ namespace AdasTests
         public BaseMapTests()
         {
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+            // Map files keep dot decimals under a comma locale too.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         }
 
         [Fact]
@@ -65,6 +68,11 @@ namespace AdasTests
 
     public class OsmTests
     {
+        public OsmTests()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        }
+
         private const string Osm = @"<osm>
   <node id='1' lat='30.1' lon='114.1' />
   <node id='2' lat='30.2' lon='114.2' />

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using System.IO;
+using System.Globalization;
 
 namespace Adas.Map
 {
@@ -63,22 +64,22 @@ namespace Adas.Map
                     bool bSuccess = true;
                     // Each parse runs only while all earlier ones succeeded, so one bad field
                     // drops the whole line and neither list grows.
-                    bSuccess = bSuccess ? double.TryParse(cols[0], out tempIns.lat) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[1], out tempIns.lon) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[2], out tempIns.height) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[3], out tempIns.longitudinal_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[4], out tempIns.lateral_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[5], out tempIns.down_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[6], out tempIns.roll) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[7], out tempIns.pitch) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[8], out tempIns.heading) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[9], out tempIns.longitudinal_accelerate) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[10], out tempIns.lateral_accelerate) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[11], out tempIns.down_accelerate) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[12], out tempIns.roll_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[13], out tempIns.pitch_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[14], out tempIns.heading_speed) : false;
-                    bSuccess = bSuccess ? double.TryParse(cols[15], out tempFloat) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[0], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.lat) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.lon) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[2], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.height) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[3], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.longitudinal_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[4], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.lateral_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[5], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.down_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[6], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.roll) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[7], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.pitch) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[8], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.heading) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[9], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.longitudinal_accelerate) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[10], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.lateral_accelerate) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[11], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.down_accelerate) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[12], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.roll_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[13], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.pitch_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[14], NumberStyles.Float, CultureInfo.InvariantCulture, out tempIns.heading_speed) : false;
+                    bSuccess = bSuccess ? double.TryParse(cols[15], NumberStyles.Float, CultureInfo.InvariantCulture, out tempFloat) : false;
                     // Both lists are added to together or not at all, which keeps index i of
                     // listPath paired with index i of listSteer.
                     if (bSuccess)
@@ -103,7 +104,7 @@ namespace Adas.Map
                 {
                     // The field order must match ReadFile's column order, or a reload assigns
                     // values to the wrong members.
-                    string value = string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14} {15}",
+                    string value = string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14} {15}",
                         listPath[i].lat, listPath[i].lon, listPath[i].height,
                         listPath[i].longitudinal_speed, listPath[i].lateral_speed, listPath[i].down_speed,
                         listPath[i].roll, listPath[i].pitch, listPath[i].heading,
@@ -148,7 +149,7 @@ namespace Adas.Map
         {
             // Writes whatever insData and vehiData hold at tick time, so an unchanged sample is
             // written again.
-            string value = string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14} {15}",
+            string value = string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14} {15}",
                 insData.lat, insData.lon, insData.height,
                 insData.longitudinal_speed, insData.lateral_speed, insData.down_speed,
                 insData.roll, insData.pitch, insData.heading,

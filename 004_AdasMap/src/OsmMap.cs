@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Adas.Map
 {
@@ -41,8 +42,8 @@ namespace Adas.Map
                             {
                                 Node tempNode = new Node();
                                 tempNode.id = int.Parse(element.Attribute("id").Value);
-                                tempNode.lat = double.Parse(element.Attribute("lat").Value);
-                                tempNode.lon = double.Parse(element.Attribute("lon").Value);
+                                tempNode.lat = double.Parse(element.Attribute("lat").Value, CultureInfo.InvariantCulture);
+                                tempNode.lon = double.Parse(element.Attribute("lon").Value, CultureInfo.InvariantCulture);
                                 nodes.Add(tempNode);
                             }
                             break;
@@ -96,7 +97,7 @@ namespace Adas.Map
                                         {
                                             // Parsed as float and widened, so speed keeps only
                                             // single precision.
-                                            tempRelation.speed = float.Parse(path.Attribute("v").Value);
+                                            tempRelation.speed = float.Parse(path.Attribute("v").Value, CultureInfo.InvariantCulture);
                                         }
                                         if (path.Attribute("k").Value == "road_level")
                                         {

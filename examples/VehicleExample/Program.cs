@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Threading;
 using Adas.Vehicle;
 using obu_lcm;
@@ -15,7 +16,7 @@ namespace VehicleExample
         public static int Main(string[] args)
         {
             double lat = 0, lon = 0, heading = 0;
-            if (args.Length < 3 || !double.TryParse(args[0], out lat) || !double.TryParse(args[1], out lon) || !double.TryParse(args[2], out heading))
+            if (args.Length < 3 || !double.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat) || !double.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon) || !double.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out heading))
             {
                 Console.Error.WriteLine("usage: VehicleExample LAT LON HEADING   (heading in degrees from north, clockwise)");
                 return 2;
