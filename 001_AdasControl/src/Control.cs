@@ -94,8 +94,8 @@ namespace Adas.Control
             cmdTransfer.data.steer_driving_mode = 1;
             // Mode 1 is the start-up state for all three actuators; only a planning message with
             // driving_mode 3 switches steering to 3.
-            cmdTransfer.data.accel_driving_mode = (byte)1;
-            cmdTransfer.data.brake_driving_mode = (byte)1;
+            cmdTransfer.data.accel_driving_mode = 1;
+            cmdTransfer.data.brake_driving_mode = 1;
         }
 
         /// <summary>
@@ -114,15 +114,15 @@ namespace Adas.Control
                 // branches.
                 if (planningTransfer.data.driving_mode == 3)
                 {
-                    cmdTransfer.data.steer_driving_mode = (byte)3;
-                    cmdTransfer.data.accel_driving_mode = (byte)1;
-                    cmdTransfer.data.brake_driving_mode = (byte)1;
+                    cmdTransfer.data.steer_driving_mode = 3;
+                    cmdTransfer.data.accel_driving_mode = 1;
+                    cmdTransfer.data.brake_driving_mode = 1;
                 }
                 else
                 {
                     cmdTransfer.data.steer_driving_mode = 1;
-                    cmdTransfer.data.accel_driving_mode = (byte)1;
-                    cmdTransfer.data.brake_driving_mode = (byte)1;
+                    cmdTransfer.data.accel_driving_mode = 1;
+                    cmdTransfer.data.brake_driving_mode = 1;
                 }
             }
 
@@ -232,7 +232,7 @@ namespace Adas.Control
             {
                 // System.Timers.Timer raises Elapsed on thread-pool threads; a tick that comes while
                 // a cycle still runs is skipped, so CalcOutput never runs concurrently.
-                RUtimer = new System.Timers.Timer((double)timerPeriod);
+                RUtimer = new System.Timers.Timer(timerPeriod);
 
                 RUtimer.Elapsed += new System.Timers.ElapsedEventHandler(ProcessFunc);
                 RUtimer.AutoReset = true;

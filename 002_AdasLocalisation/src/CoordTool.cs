@@ -142,7 +142,7 @@ namespace Adas.Localisation
 
         protected double lat_to_scale(double alat)
         {
-            return Math.Cos((double)(alat * Math.PI / 180.0));
+            return Math.Cos(alat * Math.PI / 180.0);
         }
 
         /// <summary>

@@ -73,44 +73,44 @@ namespace obu_lcm
  
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            outs.Write((byte) this.speaker_control); 
+            outs.Write(this.speaker_control);
  
-            outs.Write((byte) this.high_beam_ctrl); 
+            outs.Write(this.high_beam_ctrl);
  
-            outs.Write((byte) this.low_beam_ctrl); 
+            outs.Write(this.low_beam_ctrl);
  
-            outs.Write((byte) this.left_turn_ctrl); 
+            outs.Write(this.left_turn_ctrl);
  
-            outs.Write((byte) this.right_turn_ctrl); 
+            outs.Write(this.right_turn_ctrl);
  
-            outs.Write((byte) this.front_wiper_ctrl); 
+            outs.Write(this.front_wiper_ctrl);
  
-            outs.Write((byte) this.rear_wiper_ctrl); 
+            outs.Write(this.rear_wiper_ctrl);
  
-            outs.Write((byte) this.position_lamp_ctrl); 
+            outs.Write(this.position_lamp_ctrl);
  
-            outs.Write((byte) this.front_fog_lamp_ctrl); 
+            outs.Write(this.front_fog_lamp_ctrl);
  
-            outs.Write((byte) this.rear_fog_lamp_ctrl); 
+            outs.Write(this.rear_fog_lamp_ctrl);
  
-            outs.Write((byte) this.brake_lamp_ctrl); 
+            outs.Write(this.brake_lamp_ctrl);
  
-            outs.Write((byte) this.alarm_lamp_ctrl); 
+            outs.Write(this.alarm_lamp_ctrl);
  
-            outs.Write((byte) this.lf_door_ctrl); 
+            outs.Write(this.lf_door_ctrl);
  
-            outs.Write((byte) this.rf_door_ctrl); 
+            outs.Write(this.rf_door_ctrl);
  
-            outs.Write((byte) this.lr_door_ctrl); 
+            outs.Write(this.lr_door_ctrl);
  
-            outs.Write((byte) this.rr_door_ctrl); 
+            outs.Write(this.rr_door_ctrl);
  
             // Exactly four bytes are written whatever the array length, so a shorter array throws
             // and extra entries are dropped.
             for (int a = 0; a < 4; a++) {
-                outs.Write((byte) this.reserved[a]); 
+                outs.Write(this.reserved[a]);
             }
         }
  
@@ -173,7 +173,7 @@ namespace obu_lcm
  
             // Decoding always replaces the array with a new one, so it never shares storage with a
             // previous value.
-            this.reserved = new byte[(int) 4];
+            this.reserved = new byte[4];
             for (int a = 0; a < 4; a++) {
                 this.reserved[a] = ins.ReadByte();
             }
@@ -217,7 +217,7 @@ namespace obu_lcm
             outobj.rr_door_ctrl = this.rr_door_ctrl;
  
             // A new array is made so the copy and the source do not share reserved bytes.
-            outobj.reserved = new byte[(int) 4];
+            outobj.reserved = new byte[4];
             for (int a = 0; a < 4; a++) {
                 outobj.reserved[a] = this.reserved[a];
             }

@@ -63,29 +63,29 @@ namespace obu_lcm
  
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            outs.Write((double) this.steer_angle); 
+            outs.Write(this.steer_angle);
  
-            outs.Write((double) this.steer_speed); 
+            outs.Write(this.steer_speed);
  
-            outs.Write((byte) this.steer_driving_mode); 
+            outs.Write(this.steer_driving_mode);
  
-            outs.Write((double) this.accel_value); 
+            outs.Write(this.accel_value);
  
-            outs.Write((byte) this.accel_driving_mode); 
+            outs.Write(this.accel_driving_mode);
  
-            outs.Write((double) this.brake_value); 
+            outs.Write(this.brake_value);
  
-            outs.Write((byte) this.brake_driving_mode); 
+            outs.Write(this.brake_driving_mode);
  
-            outs.Write((byte) this.epb_enable); 
+            outs.Write(this.epb_enable);
  
-            outs.Write((byte) this.epb_driving_mode); 
+            outs.Write(this.epb_driving_mode);
  
-            outs.Write((byte) this.gear_level); 
+            outs.Write(this.gear_level);
  
-            outs.Write((byte) this.gear_driving_mode); 
+            outs.Write(this.gear_driving_mode);
         }
  
         public control_cmd(byte[] data) : this(new LCMDataInputStream(data))

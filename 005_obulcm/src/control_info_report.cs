@@ -62,43 +62,43 @@ namespace obu_lcm
  
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            outs.Write((double) this.lat); 
+            outs.Write(this.lat);
  
-            outs.Write((double) this.lon); 
+            outs.Write(this.lon);
  
-            outs.Write((double) this.yaw); 
+            outs.Write(this.yaw);
  
-            outs.Write((double) this.vehicle_speed); 
+            outs.Write(this.vehicle_speed);
  
-            outs.Write((double) this.steer_angle); 
+            outs.Write(this.steer_angle);
  
-            outs.Write((byte) this.steer_status); 
+            outs.Write(this.steer_status);
  
-            outs.Write((double) this.accel_value); 
+            outs.Write(this.accel_value);
  
-            outs.Write((byte) this.accel_status); 
+            outs.Write(this.accel_status);
  
-            outs.Write((double) this.brake_value); 
+            outs.Write(this.brake_value);
  
-            outs.Write((byte) this.brake_status); 
+            outs.Write(this.brake_status);
  
-            outs.Write((byte) this.flashing_status); 
+            outs.Write(this.flashing_status);
  
-            outs.Write((byte) this.at_status); 
+            outs.Write(this.at_status);
  
-            outs.Write((byte) this.epb_status); 
+            outs.Write(this.epb_status);
  
             // The count goes on the wire before the list, so the decoder knows how many doubles
             // follow. As a byte it limits the list to 0 through 255 entries.
-            outs.Write((byte) this.num_of_reserved); 
+            outs.Write(this.num_of_reserved);
  
             // The loop trusts num_of_reserved rather than reserved.Length. If the count exceeds
             // the array the write throws, and if the array is null with a nonzero count it throws
             // too.
             for (int a = 0; a < this.num_of_reserved; a++) {
-                outs.Write((double) this.reserved[a]); 
+                outs.Write(this.reserved[a]);
             }
         }
  
@@ -155,7 +155,7 @@ namespace obu_lcm
  
             // The array is sized from the received count, so a count of 0 yields an empty array
             // rather than null.
-            this.reserved = new double[(int) num_of_reserved];
+            this.reserved = new double[num_of_reserved];
             for (int a = 0; a < this.num_of_reserved; a++) {
                 this.reserved[a] = ins.ReadDouble();
             }
@@ -196,7 +196,7 @@ namespace obu_lcm
  
             // Sizing the copy from num_of_reserved means a count above the source array's length
             // throws during the copy.
-            outobj.reserved = new double[(int) num_of_reserved];
+            outobj.reserved = new double[num_of_reserved];
             for (int a = 0; a < this.num_of_reserved; a++) {
                 outobj.reserved[a] = this.reserved[a];
             }

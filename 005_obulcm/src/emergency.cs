@@ -50,13 +50,13 @@ namespace obu_lcm
  
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            outs.Write((byte) this.emergency_mode); 
+            outs.Write(this.emergency_mode);
  
-            outs.Write((byte) this.emergency_level); 
+            outs.Write(this.emergency_level);
  
-            outs.Write((double) this.emergency_value); 
+            outs.Write(this.emergency_value);
         }
  
         public emergency(byte[] data) : this(new LCMDataInputStream(data))

@@ -65,45 +65,45 @@ namespace obu_lcm
  
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            // The cast to Int32 chooses the 4-byte write overload. Changing the field to another
+            // An int field takes the 4-byte write overload. Changing the field to another
             // width would change the wire layout and break peers.
-            outs.Write((Int32) this.week); 
+            outs.Write(this.week);
  
-            outs.Write((double) this.lat); 
+            outs.Write(this.lat);
  
-            outs.Write((double) this.lon); 
+            outs.Write(this.lon);
  
-            outs.Write((double) this.height); 
+            outs.Write(this.height);
  
-            outs.Write((double) this.lateral_speed); 
+            outs.Write(this.lateral_speed);
  
-            outs.Write((double) this.longitudinal_speed); 
+            outs.Write(this.longitudinal_speed);
  
-            outs.Write((double) this.down_speed); 
+            outs.Write(this.down_speed);
  
-            outs.Write((double) this.roll); 
+            outs.Write(this.roll);
  
-            outs.Write((double) this.pitch); 
+            outs.Write(this.pitch);
  
-            outs.Write((double) this.heading); 
+            outs.Write(this.heading);
  
-            outs.Write((double) this.lateral_accelerate); 
+            outs.Write(this.lateral_accelerate);
  
-            outs.Write((double) this.longitudinal_accelerate); 
+            outs.Write(this.longitudinal_accelerate);
  
-            outs.Write((double) this.down_accelerate); 
+            outs.Write(this.down_accelerate);
  
-            outs.Write((double) this.roll_speed); 
+            outs.Write(this.roll_speed);
  
-            outs.Write((double) this.pitch_speed); 
+            outs.Write(this.pitch_speed);
  
-            outs.Write((double) this.heading_speed); 
+            outs.Write(this.heading_speed);
  
-            outs.Write((Int32) this.flag); 
+            outs.Write(this.flag);
  
-            outs.Write((Int32) this.n); 
+            outs.Write(this.n);
         }
  
         public ins_info(byte[] data) : this(new LCMDataInputStream(data))

@@ -68,39 +68,39 @@ namespace obu_lcm
         /// </summary>
         public void _encodeRecursive(LCMDataOutputStream outs) 
         {
-            outs.Write((double) this.gps_time); 
+            outs.Write(this.gps_time);
  
-            outs.Write((byte) this.speaker_control); 
+            outs.Write(this.speaker_control);
  
-            outs.Write((byte) this.high_beam_ctrl); 
+            outs.Write(this.high_beam_ctrl);
  
-            outs.Write((byte) this.low_beam_ctrl); 
+            outs.Write(this.low_beam_ctrl);
  
-            outs.Write((byte) this.left_turn_ctrl); 
+            outs.Write(this.left_turn_ctrl);
  
-            outs.Write((byte) this.right_turn_ctrl); 
+            outs.Write(this.right_turn_ctrl);
  
-            outs.Write((byte) this.front_wiper_ctrl); 
+            outs.Write(this.front_wiper_ctrl);
  
-            outs.Write((byte) this.rear_wiper_ctrl); 
+            outs.Write(this.rear_wiper_ctrl);
  
-            outs.Write((byte) this.position_lamp_ctrl); 
+            outs.Write(this.position_lamp_ctrl);
  
-            outs.Write((byte) this.front_fog_lamp_ctrl); 
+            outs.Write(this.front_fog_lamp_ctrl);
  
-            outs.Write((byte) this.rear_fog_lamp_ctrl); 
+            outs.Write(this.rear_fog_lamp_ctrl);
  
-            outs.Write((byte) this.brake_lamp_ctrl); 
+            outs.Write(this.brake_lamp_ctrl);
  
-            outs.Write((byte) this.alarm_lamp_ctrl); 
+            outs.Write(this.alarm_lamp_ctrl);
  
-            outs.Write((byte) this.lf_door_ctrl); 
+            outs.Write(this.lf_door_ctrl);
  
-            outs.Write((byte) this.rf_door_ctrl); 
+            outs.Write(this.rf_door_ctrl);
  
-            outs.Write((byte) this.lr_door_ctrl); 
+            outs.Write(this.lr_door_ctrl);
  
-            outs.Write((byte) this.rr_door_ctrl); 
+            outs.Write(this.rr_door_ctrl);
         }
  
         public mt_bcm_control_cmd(byte[] data) : this(new LCMDataInputStream(data))

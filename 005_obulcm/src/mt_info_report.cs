@@ -114,7 +114,7 @@ namespace obu_lcm
 
             // A negative count from the stream makes this allocation throw. A large count
             // allocates before the stream can run out.
-            this.points = new obu_lcm.nav_points[(int) num_of_points];
+            this.points = new obu_lcm.nav_points[num_of_points];
             for (int a = 0; a < this.num_of_points; a++) {
                 this.points[a] = obu_lcm.nav_points._decodeRecursiveFactory(ins);
             }
@@ -136,7 +136,7 @@ namespace obu_lcm
             outobj.reserved = this.reserved;
 
             // Deep copy: each point is cloned, so edits to the copy do not reach the original.
-            outobj.points = new obu_lcm.nav_points[(int) num_of_points];
+            outobj.points = new obu_lcm.nav_points[num_of_points];
             for (int a = 0; a < this.num_of_points; a++) {
                 outobj.points[a] = this.points[a].Copy();
             }

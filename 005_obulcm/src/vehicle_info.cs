@@ -283,12 +283,12 @@ namespace obu_lcm
 
             // The arrays are reallocated on decode, so arrays set earlier by a caller are
             // replaced, not filled in place.
-            this.reserved_int8 = new byte[(int) 8];
+            this.reserved_int8 = new byte[8];
             for (int a = 0; a < 8; a++) {
                 this.reserved_int8[a] = ins.ReadByte();
             }
 
-            this.reserved_double = new double[(int) 8];
+            this.reserved_double = new double[8];
             for (int a = 0; a < 8; a++) {
                 this.reserved_double[a] = ins.ReadDouble();
             }
@@ -369,12 +369,12 @@ namespace obu_lcm
 
             // Fresh arrays, so the copy shares no storage with the source. A source array shorter
             // than 8 throws here.
-            outobj.reserved_int8 = new byte[(int) 8];
+            outobj.reserved_int8 = new byte[8];
             for (int a = 0; a < 8; a++) {
                 outobj.reserved_int8[a] = this.reserved_int8[a];
             }
 
-            outobj.reserved_double = new double[(int) 8];
+            outobj.reserved_double = new double[8];
             for (int a = 0; a < 8; a++) {
                 outobj.reserved_double[a] = this.reserved_double[a];
             }
