@@ -53,12 +53,12 @@ namespace Adas.Control
                 {
                     // calc limit Speed
                     FrequencyReductionCount++;
-                    // Reverse refreshes the aim every 10th call and derives the speed limit from
-                    // the angle between t1Location and t2Location instead.
-                    if (FrequencyReductionCount >= 10)
+                    // Reverse refreshes the aim every FrequencyReductionStep calls and derives the
+                    // speed limit from the angle between t1Location and t2Location instead.
+                    if (FrequencyReductionCount >= FrequencyReductionStep)
                     {
                         mapMatcher.FreshAim();
-                        FrequencyReductionCount = FrequencyReductionCount % 10;
+                        FrequencyReductionCount = FrequencyReductionCount % FrequencyReductionStep;
                         double WheelAngle2 = CalcWheelAngle(mapMatcher.t1Location, mapMatcher.t2Location);
                         mapMatcher.CalcSpeedLimit(WheelAngle2);
                     }

@@ -4,6 +4,7 @@ using System.Linq;
 
 using obu_lcm;
 using Adas.Map;
+using Adas.Vehicle;
 using Utility.Math;
 
 namespace Adas.Localisation
@@ -67,7 +68,7 @@ namespace Adas.Localisation
         {
             get
             {
-                return currentGear != 1;
+                return currentGear != (int)GearType.R;
             }
         }
 
@@ -174,9 +175,9 @@ namespace Adas.Localisation
                         tmpPoint.p_x = locationTransfer.CalcX(path[i].lon);
                         tmpPoint.p_y = locationTransfer.CalcY(path[i].lat);
                         tmpPoint.p_h = path[i].heading;
-                        // Every converted point gets gear 3 and speed 60. A positive p_v means
+                        // Every converted point gets gear D and speed 60. A positive p_v means
                         // FreshMatch always takes the aim point's speed here.
-                        tmpPoint.p_g = 3;
+                        tmpPoint.p_g = (byte)GearType.D;
                         tmpPoint.p_v = 60;
                         pathB.point.Add(tmpPoint);
                     }
@@ -190,7 +191,7 @@ namespace Adas.Localisation
                         tmpPoint.p_x = locationTransfer.CalcX(path[i].lon);
                         tmpPoint.p_y = locationTransfer.CalcY(path[i].lat);
                         tmpPoint.p_h = path[i].heading;
-                        tmpPoint.p_g = 3;
+                        tmpPoint.p_g = (byte)GearType.D;
                         tmpPoint.p_v = 60;
                         pathA.point.Add(tmpPoint);
                     }
