@@ -59,8 +59,7 @@ namespace Adas.Control
                     {
                         mapMatcher.FreshAim();
                         FrequencyReductionCount = FrequencyReductionCount % FrequencyReductionStep;
-                        double WheelAngle2 = CalcWheelAngle(mapMatcher.t1Location, mapMatcher.t2Location);
-                        mapMatcher.CalcSpeedLimit(WheelAngle2);
+                        mapMatcher.CalcSpeedLimit(CalcWheelAngle(mapMatcher.t1Location, mapMatcher.t2Location));
                     }
                 }
             }

@@ -153,38 +153,38 @@ namespace Adas.Localisation
                 int from_2;
                 int to_2;
 
-                // Despite its name, aheadPoint is the lower index bound and behindPoint the upper
-                // one, each overSearch points from the last match.
-                int aheadPoint = curPoint - overSearch;
-                int behindPoint = curPoint + overSearch;
+                // The window runs from startPoint to endPoint, each overSearch points from the
+                // last match.
+                int startPoint = curPoint - overSearch;
+                int endPoint = curPoint + overSearch;
 
-                if (aheadPoint >= 0 && behindPoint < Length)
+                if (startPoint >= 0 && endPoint < Length)
                 {
                     //前瞻的点, 是从当前到前后区间 
-                    best = GetBestIndex(curPoint, aheadPoint, behindPoint, x,y);
+                    best = GetBestIndex(curPoint, startPoint, endPoint, x,y);
                 }
                 else
                 {
                     // Near the start, the window wraps to the end of the list. With 1000 points
                     // and a last match of 30, it searches 0–129 and 930–999.
-                    if (aheadPoint < 0 && behindPoint < Length)
+                    if (startPoint < 0 && endPoint < Length)
                     {
                         from = 0;
-                        to = behindPoint;
-                        from_2 = aheadPoint + Length;
+                        to = endPoint;
+                        from_2 = startPoint + Length;
                         to_2 = Length;
                         best = GetBestIndex(curPoint, from, to, x,y);
                         // The second range starts from the best point of the first, so the result
                         // is the closest point over both ranges.
                         best = GetBestIndex(best, from_2, to_2, x,y);
                     }
-                    else if (aheadPoint >= 0 && behindPoint >= Length)
+                    else if (startPoint >= 0 && endPoint >= Length)
                     {
                         from = 0;
                         // Near the end, the window wraps to the start. With 1000 points and a last
                         // match of 950, it searches 0–49 and 850–999.
-                        to = behindPoint - Length;
-                        from_2 = aheadPoint;
+                        to = endPoint - Length;
+                        from_2 = startPoint;
                         to_2 = Length;
                         best = GetBestIndex(curPoint, from, to,x,y);
                         best = GetBestIndex(best, from_2, to_2,x,y);

@@ -31,8 +31,7 @@ namespace Adas.Map
                 XDocument xdoc = XDocument.Load(filename);
                 XElement root = xdoc.Root;
 
-                IEnumerable<XElement> Elements = root.Elements();
-                foreach (XElement element in Elements)
+                foreach (XElement element in root.Elements())
                 {
                     // Only node, way and relation children are read; other root children are
                     // ignored.
